@@ -1,0 +1,23 @@
+using elretec.Models;
+
+namespace elretec;
+
+public partial class App : Application
+{
+    public static string Host
+    {
+        get
+        {
+            return "api.example";
+        }
+    }
+
+    public static List<LocalizationRecordLanguage> LocalizationRecords { get; set; }
+
+    public App()
+    {
+        InitializeComponent();
+        Application.Current.UserAppTheme = AppTheme.Dark;
+        MainPage = new AppShell();
+    }
+}

@@ -1,0 +1,6 @@
+namespace elretec
+{
+    public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
+    {
+    }
+}
