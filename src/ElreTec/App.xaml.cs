@@ -8,7 +8,7 @@ public partial class App : Application
     {
         get
         {
-            return "api.example";
+            return Environment.GetEnvironmentVariable("ELRETEC_API_HOST") ?? "api.example";
         }
     }
 

@@ -16,6 +16,13 @@ namespace elretec.API
             return result;
         }
 
+        public static Dictionary<string, string> ToDictionary(object request)
+        {
+            return request.GetType().GetProperties()
+                .Where(IsNotIgnored)
+                .ToDictionary(GetName, property => request.GetValue(property));
+        }
+
         private static bool IsNotIgnored(MemberInfo member)
         {
             var attributeType = typeof(JsonIgnoreAttribute);

@@ -1,0 +1,9 @@
+namespace elretec;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}
