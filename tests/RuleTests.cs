@@ -24,20 +24,20 @@ public class RuleTests
     }
 
     [Theory]
-    [InlineData(HttpStatusCode.OK, """{"name": "value"}""", null, "value")]
-    [InlineData(HttpStatusCode.Unauthorized, """{"message": "other"}""", "User login has expired or is invalid.", null)]
-    [InlineData(HttpStatusCode.InternalServerError, """{"message": "other"}""", "An Internal error has occurred", null)]
-    [InlineData(HttpStatusCode.BadRequest, """{"message": "Name is required"}""", "Name is required", null)]
-    [InlineData(HttpStatusCode.BadRequest, "", "", null)]
-    [InlineData(HttpStatusCode.NotFound, """{"message": "No such setting"}""", "No such setting", null)]
-    [InlineData(HttpStatusCode.NotFound, " ", "", null)]
-    public async Task ApiRequestTurnsTheResponseIntoAStatusResponse(HttpStatusCode status, string body, string message, string content)
+    [InlineData(HttpStatusCode.OK, """{"name": "value"}""", false, null, "value")]
+    [InlineData(HttpStatusCode.Unauthorized, """{"message": "other"}""", true, "User login has expired or is invalid.", null)]
+    [InlineData(HttpStatusCode.InternalServerError, """{"message": "other"}""", true, "An Internal error has occurred", null)]
+    [InlineData(HttpStatusCode.BadRequest, """{"message": "Name is required"}""", true, "Name is required", null)]
+    [InlineData(HttpStatusCode.BadRequest, "", true, "", null)]
+    [InlineData(HttpStatusCode.NotFound, """{"message": "No such setting"}""", false, "No such setting", null)]
+    [InlineData(HttpStatusCode.NotFound, " ", false, "", null)]
+    public async Task ApiRequestTurnsTheResponseIntoAStatusResponse(HttpStatusCode status, string body, bool isError, string message, string content)
     {
         IApiRequest<Dictionary<string, string>> request = new Probe("https://api.example/");
 
         var response = await request.Dispatch(new HttpClient(new Answer(status, body)), CancellationToken.None);
 
-        Assert.Equal((status, message, content), (response.StatusCode, response.Message, response.Content?["name"]));
+        Assert.Equal((status, isError, message, content), (response.StatusCode, response.IsError, response.Message, response.Content?["name"]));
     }
 
     [Fact]
