@@ -17,6 +17,14 @@ public class JobTests
         ("Payroll App", false, ["1.0.0"])
     ];
 
+    static Device.Device Started()
+    {
+        Stand.Write(Apps);
+        var device = new Device.Device();
+        device.Start();
+        return device;
+    }
+
     [Fact]
     public void StartShowsAppsWithUpdatesAndTheFiveNewestTimeStudyVersionsInSpanish()
     {
@@ -31,9 +39,7 @@ public class JobTests
     [Fact]
     public void EnglishChangesTheLabelsAndTheTitle()
     {
-        Stand.Write(Apps);
-        var device = new Device.Device();
-        device.Start();
+        var device = Started();
 
         var screen = device.Tap("English");
 
@@ -44,9 +50,7 @@ public class JobTests
     [Fact]
     public void TappingAnAppShowsItsVersions()
     {
-        Stand.Write(Apps);
-        var device = new Device.Device();
-        device.Start();
+        var device = Started();
 
         var screen = device.Tap("Inventory App");
 
@@ -56,9 +60,7 @@ public class JobTests
     [Fact]
     public void RefreshLoadsTheAppsAgainAndKeepsTheChosenAppWithTheSpinnerMeanwhile()
     {
-        Stand.Write(Apps);
-        var device = new Device.Device();
-        device.Start();
+        var device = Started();
         device.Tap("Inventory App");
         var working = new List<bool>();
         var page = (MainPage)device.Activity.Page;
@@ -74,9 +76,7 @@ public class JobTests
     [Fact]
     public void TappingAVersionDownloadsItsPackageAndStartsTheInstaller()
     {
-        Stand.Write(Apps);
-        var device = new Device.Device();
-        device.Start();
+        var device = Started();
         File.WriteAllBytes(Stand.Package("Time Study App", "2.0.0"), [0x50, 0x4b, 0, 0xff]);
 
         var printed = Stand.Printed(() => device.Tap("2.0.0"));
