@@ -29,20 +29,18 @@ namespace Microsoft.Maui
 
 namespace Microsoft.Maui.Hosting
 {
-    public class MauiApp
+    public class MauiApp(IServiceProvider services)
     {
-        public IServiceProvider Services { get; private init; }
+        public IServiceProvider Services { get; } = services;
 
         public static MauiAppBuilder CreateBuilder() => new();
-
-        internal static MauiApp Build(IServiceCollection services) => new() { Services = services.BuildServiceProvider() };
     }
 
     public class MauiAppBuilder
     {
         public IServiceCollection Services { get; } = new ServiceCollection();
 
-        public MauiApp Build() => MauiApp.Build(Services);
+        public MauiApp Build() => new(Services.BuildServiceProvider());
     }
 
     public interface IFontCollection
