@@ -50,7 +50,9 @@ namespace Android.Content
     {
         static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
 
-        internal XElement Manifest => Resource("AndroidManifest.xml");
+        XElement manifest;
+
+        internal XElement Manifest => manifest ??= Resource("AndroidManifest.xml");
         internal string ManifestValue(XElement element, string name) => (string)element.Attribute(AndroidNs + name);
 
         public string PackageName => (string)Manifest.Attribute("package");
