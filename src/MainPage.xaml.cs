@@ -150,6 +150,8 @@ public partial class MainPage : ContentPage
         await SetLanguageStrings();
         
         var apps = await AppHelper.GetApps();
+        if (apps is null)
+            return;
         Apps = apps
             .GroupBy(a => a.appName).Select(g => g.First()).ToList();
         
@@ -206,10 +208,14 @@ public partial class MainPage : ContentPage
             await using (var fileStream = File.Create(localFilePath))
             {
                 await responseStream.CopyToAsync(fileStream);
-        
-                // Install the APK.
-                _installer.InstallApk(localFilePath);
             }
+        
+            // Install the APK.
+            _installer.InstallApk(localFilePath);
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlert("Error - DownloadAPKFromAWS", ex.Message, "Ok");
         }
         finally
         {
@@ -230,6 +236,8 @@ public partial class MainPage : ContentPage
         var appName = (string)parms;
         
         var apps = await AppHelper.GetApps();
+        if (apps is null)
+            return;
         Apps = apps
             .GroupBy(a => a.appName).Select(g => g.First()).ToList();
         
@@ -248,6 +256,8 @@ public partial class MainPage : ContentPage
         try
         {
             var apps = await AppHelper.GetApps();
+            if (apps is null)
+                return;
             Apps = apps.GroupBy(a => a.appName)
                 .Select(g => g.First()).ToList();
 

@@ -73,17 +73,42 @@ public class JobTests
         Assert.Equal([true, false], working);
     }
 
+    // Reads the downloaded package when an activity is started, as Android's installer does.
+    class Installer(string package) : StringWriter
+    {
+        public byte[] Read;
+
+        public override void WriteLine(string value)
+        {
+            Read ??= value.StartsWith("startActivity") ? File.ReadAllBytes(package) : null;
+            base.WriteLine(value);
+        }
+    }
+
     [Fact]
-    public void TappingAVersionDownloadsItsPackageAndStartsTheInstaller()
+    public void TappingAVersionDownloadsItsPackageAndStartsTheInstallerOnTheWholeFile()
     {
         var device = Started();
         File.WriteAllBytes(Stand.Package("Time Study App", "2.0.0"), [0x50, 0x4b, 0, 0xff]);
+        var installer = new Installer(Path.Combine(FileSystem.AppDataDirectory, "Time-2.0.0.apk"));
+
+        var printed = Stand.Printed(() => device.Tap("2.0.0"), installer);
+
+        Assert.Equal([0x50, 0x4b, 0, 0xff], installer.Read);
+        Assert.Contains("startActivity Intent { act=android.intent.action.VIEW dat=content://com.bravario.elretec.fileprovider/files/Time-2.0.0.apk "
+            + "typ=application/vnd.android.package-archive flg=0x10000001 }", printed);
+    }
+
+    [Fact]
+    public void AVersionWhosePackageCantBeDownloadedShowsAnAlert()
+    {
+        var device = Started();
+        File.Delete(Stand.Package("Time Study App", "2.0.0"));
 
         var printed = Stand.Printed(() => device.Tap("2.0.0"));
 
-        Assert.Equal([0x50, 0x4b, 0, 0xff], File.ReadAllBytes(Path.Combine(FileSystem.AppDataDirectory, "Time-2.0.0.apk")));
-        Assert.Contains("startActivity Intent { act=android.intent.action.VIEW dat=content://com.bravario.elretec.fileprovider/files/Time-2.0.0.apk "
-            + "typ=application/vnd.android.package-archive flg=0x10000001 }", printed);
+        Assert.Contains("alert Error - DownloadAPKFromAWS: ", printed);
+        Assert.DoesNotContain("startActivity", printed);
     }
 
     [Fact]
@@ -101,14 +126,26 @@ public class JobTests
     }
 
     [Fact]
-    public void AFailingApiShowsTheHelpersAlerts()
+    public void AFailingApiShowsTheHelpersAlertsAndTheAppGoesOn()
     {
         Stand.Clear();
 
-        var printed = Stand.Printed(() => Assert.ThrowsAny<Exception>(() => new Device.Device().Start()));
+        var printed = Stand.Printed(() => Assert.Contains("Versiones", new Device.Device().Start()));
 
         Assert.Contains("alert Error - GetLocalizations", printed);
         Assert.Contains("alert Error - GetApps", printed);
+    }
+
+    [Fact]
+    public void AnAppOrRefreshTappedWhileTheApiFailsShowsTheAlertAndKeepsTheList()
+    {
+        var device = Started();
+        var shown = device.Activity.Draw();
+        Stand.Clear();
+
+        var printed = Stand.Printed(() => Assert.Equal([shown, shown], new[] { device.Tap("Inventory App"), device.Tap("↻") }));
+
+        Assert.Equal(2, printed.Split("alert Error - GetApps").Length - 1);
     }
 
     [Fact]

@@ -29,8 +29,9 @@ public class RuleTests
     [InlineData(HttpStatusCode.InternalServerError, """{"message": "other"}""", true, "An Internal error has occurred", null)]
     [InlineData(HttpStatusCode.BadRequest, """{"message": "Name is required"}""", true, "Name is required", null)]
     [InlineData(HttpStatusCode.BadRequest, "", true, "", null)]
-    [InlineData(HttpStatusCode.NotFound, """{"message": "No such setting"}""", false, "No such setting", null)]
-    [InlineData(HttpStatusCode.NotFound, " ", false, "", null)]
+    [InlineData(HttpStatusCode.NotFound, """{"message": "No such setting"}""", true, "No such setting", null)]
+    [InlineData(HttpStatusCode.NotFound, " ", true, "", null)]
+    [InlineData(HttpStatusCode.NoContent, "", false, "", null)]
     public async Task ApiRequestTurnsTheResponseIntoAStatusResponse(HttpStatusCode status, string body, bool isError, string message, string content)
     {
         IApiRequest<Dictionary<string, string>> request = new Probe("https://api.example/");
@@ -47,7 +48,7 @@ public class RuleTests
 
         var response = await request.Dispatch(new HttpClient(), CancellationToken.None);
 
-        Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+        Assert.Equal((HttpStatusCode.InternalServerError, true), (response.StatusCode, response.IsError));
         Assert.StartsWith("Connection refused", response.Message);
     }
 

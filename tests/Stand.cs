@@ -51,10 +51,10 @@ static class Stand
     }
 
     // What the device printed (alerts, started intents) while it ran.
-    public static string Printed(Action run)
+    public static string Printed(Action run, StringWriter printed = null)
     {
         var console = Console.Out;
-        var printed = new StringWriter();
+        printed ??= new StringWriter();
         Console.SetOut(printed);
         try
         {

@@ -88,6 +88,7 @@ namespace elretec.API.Requests
 
                         break;
                     default:
+                        resp.IsError = !response.IsSuccessStatusCode;
                                                 if (string.IsNullOrWhiteSpace(val))
                         {
                             resp.Message = "";
@@ -117,6 +118,7 @@ namespace elretec.API.Requests
                 return new StatusResponse<T>
                 {
                     StatusCode = HttpStatusCode.InternalServerError,
+                    IsError = true,
                     Message = e.Message + ' ' + e.InnerException?.Message,
                     Content = default
                 };
