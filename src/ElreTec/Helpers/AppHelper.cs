@@ -8,11 +8,11 @@ namespace elretec.Helpers
     {
         public async Task<List<elretec.Models.App>> GetApps()
         {
-            GetAppsRequests apps = new GetAppsRequests();
+            GetAppsRequest request = new GetAppsRequest();
 
             try
             {
-                var response = await ApiClient.Dispatch(apps);
+                var response = await ApiClient.Dispatch(request);
 
                 if (response == null) return null;
                 var results = response.Content.Where(x => x.update).ToList();

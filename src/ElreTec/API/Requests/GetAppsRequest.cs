@@ -7,7 +7,7 @@ using System.Net.Http;
 
 namespace elretec.API.Requests
 {
-    public class GetAppsRequests : ApiRequest<List<global::elretec.Models.App>>
+    public class GetAppsRequest : ApiRequest<List<global::elretec.Models.App>>
     {
         protected override UriBuilder GetUriBuilder()
         {
