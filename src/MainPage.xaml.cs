@@ -160,7 +160,7 @@ public partial class MainPage : ContentPage
 
     private async Task SetLanguageStrings()
     {
-        var version = await SettingsHelper.GetAppSetting("AppVersion");
+        await SettingsHelper.GetAppSetting("AppVersion");
         
         Downloading = LocalizationHelper.LocalizationText("UpdatingLabel", SelectedLanguage);
         AppsLabel = LocalizationHelper.LocalizationText("ApplicationUpdateLabel", SelectedLanguage);

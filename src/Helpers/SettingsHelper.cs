@@ -11,7 +11,6 @@ namespace elretec.Helpers
             GetAppSettingRequest request = new GetAppSettingRequest();
             request.Name = name;
 
-            var _query = Newtonsoft.Json.JsonConvert.SerializeObject(request);
             try
             {
 

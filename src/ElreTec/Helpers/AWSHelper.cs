@@ -1,5 +1,4 @@
 using Amazon;
-using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.Model;
 
@@ -9,7 +8,6 @@ namespace elretec.Helpers
     {
         public AmazonS3Client GetAWSS3Client(RegionEndpoint region, string accessKey, string secretKey)
         {
-            var credentails = new BasicAWSCredentials(accessKey, secretKey);
             var s3Client = new AmazonS3Client(accessKey, secretKey, region);    
             
             return s3Client;

@@ -37,9 +37,9 @@ namespace elretec.API.Requests
                 }
 
                 var authToken = GetAuthToken();
-                if (!string.IsNullOrEmpty(authToken.ToString()))
+                if (!string.IsNullOrEmpty(authToken))
                 {
-                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken.ToString());
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
                 }
                 using var response = await client.SendAsync(request, token);
                 using var responseContent = GetContent(response);
