@@ -169,16 +169,13 @@ public partial class MainPage : ContentPage
 
     private async void VersionButtonTapped(object parms)
     {
-        var button = parms as Models.App.AppVersion;
+        var version = parms as Models.App.AppVersion;
         
-        if (button is not null)
+        if (version is not null)
         {
-            if (button != null)
+            if (_installer.RequestPermissions())
             {
-                if (_installer.RequestPermissions())
-                {
-                    await DownloadAPKFromAWS(button);
-                }
+                await DownloadAPKFromAWS(version);
             }
         }
     }
