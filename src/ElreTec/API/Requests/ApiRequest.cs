@@ -89,7 +89,7 @@ namespace elretec.API.Requests
                         break;
                     default:
                         resp.IsError = !response.IsSuccessStatusCode;
-                                                if (string.IsNullOrWhiteSpace(val))
+                        if (string.IsNullOrWhiteSpace(val))
                         {
                             resp.Message = "";
                         }
