@@ -87,13 +87,13 @@ public partial class MainPage : ContentPage
         }
     }
 
-    public List<Models.App.AppVersion> AppSetting
+    public List<Models.App.AppVersion> AppSettings
     {
         get => appSettings;
         set
         {
             appSettings = value;
-            OnPropertyChanged(nameof(AppSetting));
+            OnPropertyChanged(nameof(AppSettings));
         }
     }
 
